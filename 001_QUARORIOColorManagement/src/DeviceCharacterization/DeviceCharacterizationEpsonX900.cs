@@ -1,6 +1,5 @@
 using System;
-using cscBase = QUARORIO.ColorManagement.CSC.Base;
-using colMath = QUARORIO.ColorManagement.CSC.Base.ColorMath;
+using cscBase = QUARORIO.cscBase;
 
 namespace QUARORIO.ColorManagement.DeviceCharacterization
 {
@@ -77,7 +76,7 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
             this.presetGreen = new cscBase.PresetWrapper(labs, greenDist, greenElev);
 
         }
-        public cscBase.Lab Ink2Lab(double[] ink)
+        public Lab Ink2Lab(double[] ink)
         {
             if (ink.Length != 5)
             {
@@ -104,9 +103,9 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
                     return this.devCharCMYG.Ink2Lab(ink4);
                 }
             }
-            return new cscBase.Lab();
+            return new Lab();
         }
-        public Lab2InkResult Lab2Ink(cscBase.Lab target, bool presetRGBOnly)
+        public Lab2InkResult Lab2Ink(Lab target, bool presetRGBOnly)
         {
             Lab2InkResult current = new Lab2InkResult();
             current.Inks = new double[5];
@@ -116,7 +115,7 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
             return this.Lab2Ink(target, current, !presetRGBOnly);
         }
 
-        public Lab2InkResult Lab2Ink(cscBase.Lab target, double[] rgb, bool optimizeRGB)
+        public Lab2InkResult Lab2Ink(Lab target, double[] rgb, bool optimizeRGB)
         {
             Lab2InkResult current = new Lab2InkResult();
             current.Inks = new double[5];
@@ -126,7 +125,7 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
             return this.Lab2Ink(target, current, optimizeRGB);
         }
 
-        public Lab2InkResult Lab2Ink(cscBase.Lab target, cscBase.Lab current, double[] ink)
+        public Lab2InkResult Lab2Ink(Lab target, Lab current, double[] ink)
         {
             Lab2InkResult result, c;
             c = new Lab2InkResult();
@@ -151,7 +150,7 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
             return c;
         }
 
-        public Lab2InkResult Lab2MinInk(cscBase.Lab target, IInkAmount inkAmount)
+        public Lab2InkResult Lab2MinInk(Lab target, IInkAmount inkAmount)
         {
             Lab2InkResult ink = new Lab2InkResult();
             double dMinInk = Double.MaxValue;
@@ -190,7 +189,7 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
             return ink;
         }
 
-        public Lab2InkResult Lab2MinInk(cscBase.Lab target, double[] rgb, IInkAmount inkAmount)
+        public Lab2InkResult Lab2MinInk(Lab target, double[] rgb, IInkAmount inkAmount)
         {
             Lab2InkResult ink = new Lab2InkResult();
             double dMinInk = Double.MaxValue;
@@ -242,7 +241,7 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
         /// <param name="target">target L*a*b* color</param>
         /// <param name="res">last result</param>
         /// <returns>new result</returns>
-        private Lab2InkResult Lab2Ink(cscBase.Lab target, Lab2InkResult res, bool optimizeRGB)
+        private Lab2InkResult Lab2Ink(Lab target, Lab2InkResult res, bool optimizeRGB)
         {
             Lab2InkResult result;
             double luminance = Math.Max(res.Inks[3], res.Inks[4]);
@@ -279,7 +278,7 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
         /// <param name="ink4">import ink.</param>
         /// <param name="optimizeInk4">optimize import ink or use fixed device.</param>
         /// <returns>new result</returns>
-        private Lab2InkResult Lab2Ink(DeviceCharacterization4Inks devChar, cscBase.Lab target, double ink4, bool optimizeInk4)
+        private Lab2InkResult Lab2Ink(DeviceCharacterization4Inks devChar, Lab target, double ink4, bool optimizeInk4)
         {
             Lab2InkResult result = devChar.Lab2InkFromTarget(target, ink4);
             result.Inks = new double[] { result.Inks[0], result.Inks[1], result.Inks[2], ink4 };
