@@ -22,11 +22,12 @@ namespace QUARORIO.cscBase
         private static readonly double[,] Cat02 = { { 0.7328, 0.4296, -0.1624 }, { -0.7036, 1.6975, 0.0061 }, { 0.0030, 0.0136, 0.9834 } };
         private static readonly double[,] Hpe = { { 0.38971, 0.68898, -0.07868 }, { -0.22981, 1.18340, 0.04641 }, { 0.0, 0.0, 1.0 } };
 
-        private readonly double[,] cat02Inverse = Invert(Cat02);
-        private readonly double[,] toHpe = Multiply(Hpe, Invert(Cat02));
-        private readonly double[,] fromHpe = Multiply(Cat02, Invert(Hpe));
+        private static readonly double[,] Cat02Inverse = Invert(Cat02);
+        private static readonly double[,] ToHpe = Multiply(Hpe, Cat02Inverse);
+        private static readonly double[,] FromHpe = Multiply(Cat02, Invert(Hpe));
+
         private readonly double[] adaptation = new double[3];
-        private readonly double fl, n, nbb, z, aw;
+        private readonly double fl, n, nbb, z, aw, chromaScale;
 
         public Ciecam02Wrapper()
         {
@@ -36,6 +37,7 @@ namespace QUARORIO.cscBase
             this.n = Background / White[1];
             this.nbb = 0.725 * Math.Pow(1.0 / this.n, 0.2);
             this.z = 1.48 + Math.Sqrt(this.n);
+            this.chromaScale = Math.Pow(1.64 - Math.Pow(0.29, this.n), 0.73);
             double d = Math.Max(0, Math.Min(1, F * (1 - Math.Exp((-AdaptingLuminance - 42.0) / 92.0) / 3.6)));
             double[] rgbWhite = Multiply(Cat02, White);
             for (int i = 0; i < 3; i++)
@@ -56,7 +58,7 @@ namespace QUARORIO.cscBase
             double A = this.Achromatic(rgba);
             double J = 100.0 * Math.Sign(A) * Math.Pow(Math.Abs(A) / this.aw, C * this.z);
             double t = 50000.0 / 13.0 * Nc * this.nbb * Eccentricity(h) * Math.Sqrt(a * a + b * b) / (rgba[0] + rgba[1] + 21.0 / 20.0 * rgba[2]);
-            double chroma = Math.Pow(t, 0.9) * Math.Sqrt(Math.Abs(J) / 100.0) * Math.Pow(1.64 - Math.Pow(0.29, this.n), 0.73);
+            double chroma = Math.Pow(t, 0.9) * Math.Sqrt(Math.Abs(J) / 100.0) * this.chromaScale;
             return new Jab(J, chroma * Math.Cos(h), chroma * Math.Sin(h));
         }
 
@@ -64,7 +66,7 @@ namespace QUARORIO.cscBase
         {
             double chroma = Math.Sqrt(jab.a * jab.a + jab.b * jab.b);
             double h = Math.Atan2(jab.b, jab.a);
-            double t = (jab.J == 0) ? 0 : Math.Pow(chroma / (Math.Sqrt(Math.Abs(jab.J) / 100.0) * Math.Pow(1.64 - Math.Pow(0.29, this.n), 0.73)), 1 / 0.9);
+            double t = (jab.J == 0) ? 0 : Math.Pow(chroma / (Math.Sqrt(Math.Abs(jab.J) / 100.0) * this.chromaScale), 1 / 0.9);
             double p2 = this.aw * Math.Sign(jab.J) * Math.Pow(Math.Abs(jab.J) / 100.0, 1 / (C * this.z)) / this.nbb + 0.305;
             double p3 = 21.0 / 20.0;
             double a = 0, b = 0;
@@ -89,12 +91,12 @@ namespace QUARORIO.cscBase
                 (460.0 * p2 - 891.0 * a - 261.0 * b) / 1403.0,
                 (460.0 * p2 - 220.0 * a - 6300.0 * b) / 1403.0
             };
-            double[] rgbc = Multiply(this.fromHpe, this.Expand(rgba));
+            double[] rgbc = Multiply(FromHpe, this.Expand(rgba));
             for (int i = 0; i < 3; i++)
             {
                 rgbc[i] /= this.adaptation[i];
             }
-            double[] xyz = Multiply(this.cat02Inverse, rgbc);
+            double[] xyz = Multiply(Cat02Inverse, rgbc);
             double fx = Nonlinear(xyz[0] / White[0]), fy = Nonlinear(xyz[1] / White[1]), fz = Nonlinear(xyz[2] / White[2]);
             return new Lab(116.0 * fy - 16.0, 500.0 * (fx - fy), 200.0 * (fy - fz));
         }
@@ -114,7 +116,7 @@ namespace QUARORIO.cscBase
             {
                 rgbc[i] = rgb[i] * this.adaptation[i];
             }
-            double[] rgba = Multiply(this.toHpe, rgbc);
+            double[] rgba = Multiply(ToHpe, rgbc);
             for (int i = 0; i < 3; i++)
             {
                 double p = Math.Pow(this.fl * Math.Abs(rgba[i]) / 100.0, 0.42);
