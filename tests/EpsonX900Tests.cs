@@ -46,6 +46,9 @@ namespace QUARORIO.Tests
             // without orange the orange-red is out of gamut; a given amount is kept
             Assert.True(Epson.Lab2Ink(orangeRed, new double[] { 0, 0 }, false).OutOfGamut);
             Assert.Equal(40, Epson.Lab2Ink(orangeRed, new double[] { 40, 0 }, false).Inks[3]);
+            // made without presets, no orange or green is preset
+            var noPresets = new DeviceCharacterizationEpsonX900(Measure(Printer.Orange), Measure(Printer.Green));
+            Assert.Equal(Epson.Lab2Ink(orangeRed, new double[] { 0, 0 }, true).Inks, noPresets.Lab2Ink(orangeRed, false).Inks);
 
             // a print measured 1.5 L lighter than the model: refined inks move it onto the target
             Lab measured = orangeRed + new Lab(1.5, 0, 0);

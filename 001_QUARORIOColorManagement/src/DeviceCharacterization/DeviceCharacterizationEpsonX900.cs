@@ -109,8 +109,8 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
         {
             Lab2InkResult current = new Lab2InkResult();
             current.Inks = new double[5];
-            current.Inks[3] = this.presetOrange.Lookup(target.L, target.a, target.b);
-            current.Inks[4] = this.presetGreen.Lookup(target.L, target.a, target.b);
+            current.Inks[3] = this.presetOrange?.Lookup(target.L, target.a, target.b) ?? 0d;
+            current.Inks[4] = this.presetGreen?.Lookup(target.L, target.a, target.b) ?? 0d;
 
             return this.Lab2Ink(target, current, !presetRGBOnly);
         }
