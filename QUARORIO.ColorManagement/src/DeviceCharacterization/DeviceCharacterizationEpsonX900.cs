@@ -37,42 +37,42 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
             this.devCharCMYO = new DeviceCharacterization4Inks(cmyoGamut.InkSteps, cmyoGamut.Data4D);
             this.devCharCMYG = new DeviceCharacterization4Inks(cmygGamut.InkSteps, cmygGamut.Data4D);
             int iLength = cmyoGamut.InkSteps.Length;
-            cscBase.Lab[] orange1 = new cscBase.Lab[iLength];
-            cscBase.Lab[] orange2 = new cscBase.Lab[iLength];
-            cscBase.Lab[] orange3 = new cscBase.Lab[iLength];
-            cscBase.Lab[] orange4 = new cscBase.Lab[iLength];
-            cscBase.Lab[] green4 = new cscBase.Lab[iLength];
+            cscBase.Lab[] cyan = new cscBase.Lab[iLength];
+            cscBase.Lab[] magenta = new cscBase.Lab[iLength];
+            cscBase.Lab[] yellow = new cscBase.Lab[iLength];
+            cscBase.Lab[] orange = new cscBase.Lab[iLength];
+            cscBase.Lab[] green = new cscBase.Lab[iLength];
             for (int i = 0; i < iLength; i++)
             {
-                orange1[i].L = cmyoGamut.Data4D[i, 0, 0, 0].L;
-                orange1[i].a = cmyoGamut.Data4D[i, 0, 0, 0].a;
-                orange1[i].b = cmyoGamut.Data4D[i, 0, 0, 0].b;
+                cyan[i].L = cmyoGamut.Data4D[i, 0, 0, 0].L;
+                cyan[i].a = cmyoGamut.Data4D[i, 0, 0, 0].a;
+                cyan[i].b = cmyoGamut.Data4D[i, 0, 0, 0].b;
 
-                orange2[i].L = cmyoGamut.Data4D[0, i, 0, 0].L;
-                orange2[i].a = cmyoGamut.Data4D[0, i, 0, 0].a;
-                orange2[i].b = cmyoGamut.Data4D[0, i, 0, 0].b;
+                magenta[i].L = cmyoGamut.Data4D[0, i, 0, 0].L;
+                magenta[i].a = cmyoGamut.Data4D[0, i, 0, 0].a;
+                magenta[i].b = cmyoGamut.Data4D[0, i, 0, 0].b;
 
-                orange3[i].L = cmyoGamut.Data4D[0, 0, i, 0].L;
-                orange3[i].a = cmyoGamut.Data4D[0, 0, i, 0].a;
-                orange3[i].b = cmyoGamut.Data4D[0, 0, i, 0].b;
+                yellow[i].L = cmyoGamut.Data4D[0, 0, i, 0].L;
+                yellow[i].a = cmyoGamut.Data4D[0, 0, i, 0].a;
+                yellow[i].b = cmyoGamut.Data4D[0, 0, i, 0].b;
 
-                orange4[i].L = cmyoGamut.Data4D[0, 0, 0, i].L;
-                orange4[i].a = cmyoGamut.Data4D[0, 0, 0, i].a;
-                orange4[i].b = cmyoGamut.Data4D[0, 0, 0, i].b;
+                orange[i].L = cmyoGamut.Data4D[0, 0, 0, i].L;
+                orange[i].a = cmyoGamut.Data4D[0, 0, 0, i].a;
+                orange[i].b = cmyoGamut.Data4D[0, 0, 0, i].b;
 
-                green4[i].L = cmygGamut.Data4D[0, 0, 0, i].L;
-                green4[i].a = cmygGamut.Data4D[0, 0, 0, i].a;
-                green4[i].b = cmygGamut.Data4D[0, 0, 0, i].b;
+                green[i].L = cmygGamut.Data4D[0, 0, 0, i].L;
+                green[i].a = cmygGamut.Data4D[0, 0, 0, i].a;
+                green[i].b = cmygGamut.Data4D[0, 0, 0, i].b;
             }
             cscBase.Lab[][] labs = new cscBase.Lab[3][];
-            labs[0] = orange3;
-            labs[1] = orange4;
-            labs[2] = orange2;
+            labs[0] = yellow;
+            labs[1] = orange;
+            labs[2] = magenta;
             this.presetOrange = new cscBase.PresetWrapper(labs, orangeDist, orangeElev);
 
-            labs[0] = orange3;
-            labs[1] = green4;
-            labs[2] = orange1;
+            labs[0] = yellow;
+            labs[1] = green;
+            labs[2] = cyan;
             this.presetGreen = new cscBase.PresetWrapper(labs, greenDist, greenElev);
 
         }
@@ -127,27 +127,27 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
 
         public Lab2InkResult Lab2Ink(Lab target, Lab current, double[] ink)
         {
-            Lab2InkResult result, c;
-            c = new Lab2InkResult();
-            c.Inks = new double[5];
+            Lab2InkResult result, res;
+            res = new Lab2InkResult();
+            res.Inks = new double[5];
             if (Math.Max(ink[3], ink[4]) == ink[3])
             {
-                c.Inks[4] = 0d;
+                res.Inks[4] = 0d;
                 result = this.devCharCMYO.Lab2InkFromCurrent(target, current, new double[] { ink[0], ink[1], ink[2], ink[3] });
-                c.Inks[3] = ink[3];
+                res.Inks[3] = ink[3];
             }
             else
             {
-                c.Inks[3] = 0d;
+                res.Inks[3] = 0d;
                 result = this.devCharCMYG.Lab2InkFromCurrent(target, current, new double[] { ink[0], ink[1], ink[2], ink[4] });
-                c.Inks[4] = ink[4];
+                res.Inks[4] = ink[4];
             }
-            c.Inks[0] = result.Inks[0];
-            c.Inks[1] = result.Inks[1];
-            c.Inks[2] = result.Inks[2];
-            c.OutOfGamut = result.OutOfGamut;
-            c.Current = result.Current;
-            return c;
+            res.Inks[0] = result.Inks[0];
+            res.Inks[1] = result.Inks[1];
+            res.Inks[2] = result.Inks[2];
+            res.OutOfGamut = result.OutOfGamut;
+            res.Current = result.Current;
+            return res;
         }
 
         public Lab2InkResult Lab2MinInk(Lab target, IInkAmount inkAmount)
@@ -244,13 +244,13 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization
         private Lab2InkResult Lab2Ink(Lab target, Lab2InkResult res, bool optimizeRGB)
         {
             Lab2InkResult result;
-            double luminance = Math.Max(res.Inks[3], res.Inks[4]);
-            if (Math.Round(luminance, 2) <= 0.2)
+            double dRGB = Math.Max(res.Inks[3], res.Inks[4]);
+            if (Math.Round(dRGB, 2) <= 0.2)
             {
                 res.Inks[3] = res.Inks[4] = 0;
                 result = Lab2Ink(devCharCMYO, target, 0, false);
             }
-            else if (luminance == res.Inks[3])
+            else if (dRGB == res.Inks[3])
             {
                 res.Inks[4] = 0;
                 result = Lab2Ink(devCharCMYO, target, res.Inks[3], optimizeRGB);
