@@ -109,14 +109,14 @@ namespace QUARORIO.cscx {
 
 			double min = Math.Min(cyan, Math.Min(magenta, yellow));
 			if (min == cyan) {
-				double[] current2 = new double[] { magenta, yellow, black };
-				res = devCharMYB.Lab2InkFromCurrent(target, current, current2);
+				double[] inks = new double[] { magenta, yellow, black };
+				res = devCharMYB.Lab2InkFromCurrent(target, current, inks);
 			} else if (min == magenta) {
-				double[] current2 = new double[] { cyan, yellow, black };
-				res = devCharCYB.Lab2InkFromCurrent(target, current, current2);
+				double[] inks = new double[] { cyan, yellow, black };
+				res = devCharCYB.Lab2InkFromCurrent(target, current, inks);
 			} else {
-				double[] current2 = new double[] { cyan, magenta, black };
-				res = devCharCMB.Lab2InkFromCurrent(target, current, current2);
+				double[] inks = new double[] { cyan, magenta, black };
+				res = devCharCMB.Lab2InkFromCurrent(target, current, inks);
 			}
 			black = res.Inks[2];
 			if (black < 0.1) {
@@ -138,7 +138,7 @@ namespace QUARORIO.cscx {
 		}
 
 		private void InitFromBatchProvider(ICmykToLabBatch provider, Lab[,,] cmkGrid, Lab[,,] mykGrid, Lab[,,] cykGrid) {
-			const int patchCount = 363; // 3 * 11 * 11
+			const int patchCount = 3 * dim * dim;
 			double[,] cmyk = new double[patchCount, 4];
 			Lab[] lab = new Lab[patchCount];
 
@@ -196,28 +196,28 @@ namespace QUARORIO.cscx {
 		#region IInitInterface Members
 
 		public void init(object pIUnknown) {
-			Lab[,,] vMKSetLab = new Lab[dim, dim, dim];
-			Lab[,,] vKSetLab = new Lab[dim, dim, dim];
-			Lab[,,] vCSetLab = new Lab[dim, dim, dim];
+			Lab[,,] cmkGrid = new Lab[dim, dim, dim];
+			Lab[,,] mykGrid = new Lab[dim, dim, dim];
+			Lab[,,] cykGrid = new Lab[dim, dim, dim];
 
 			ICmykToLabBatch batchProvider = pIUnknown as ICmykToLabBatch;
 			if (batchProvider != null) {
-				InitFromBatchProvider(batchProvider, vMKSetLab, vKSetLab, vCSetLab);
+				InitFromBatchProvider(batchProvider, cmkGrid, mykGrid, cykGrid);
 			} else {
 				ICmykToLab provider = pIUnknown as ICmykToLab;
 				if (provider == null) {
 					throw new ArgumentException();
 				}
-				InitFromSimpleProvider(provider, vMKSetLab, vKSetLab, vCSetLab);
+				InitFromSimpleProvider(provider, cmkGrid, mykGrid, cykGrid);
 			}
 
-			double[] vCSet = new double[dim];
+			double[] steps = new double[dim];
 			for (int Ki = 0; Ki < dim; Ki++) {
-				vCSet[Ki] = Ki * _step;
+				steps[Ki] = Ki * _step;
 			}
-			devCharCMB = new DeviceCharacterization3Inks(vCSet, vMKSetLab);
-			devCharMYB = new DeviceCharacterization3Inks(vCSet, vKSetLab);
-			devCharCYB = new DeviceCharacterization3Inks(vCSet, vCSetLab);
+			devCharCMB = new DeviceCharacterization3Inks(steps, cmkGrid);
+			devCharMYB = new DeviceCharacterization3Inks(steps, mykGrid);
+			devCharCYB = new DeviceCharacterization3Inks(steps, cykGrid);
 
 			if (Marshal.IsComObject(pIUnknown)) {
 				Marshal.ReleaseComObject(pIUnknown);

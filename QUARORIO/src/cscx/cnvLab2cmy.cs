@@ -13,8 +13,8 @@ namespace QUARORIO.cscx {
 		#region Ilab2cmy Members
 
 		public void get_cmy1(double target_L, double target_a, double target_b, out double c, out double m, out double y) {
-			Lab tmp3 = new Lab(target_L, target_a, target_b);
-			Lab2InkResult res = devChar.Lab2InkFromTarget(tmp3);
+			Lab target = new Lab(target_L, target_a, target_b);
+			Lab2InkResult res = devChar.Lab2InkFromTarget(target);
 			c = res.Inks[0];
 			m = res.Inks[1];
 			y = res.Inks[2];
@@ -23,8 +23,8 @@ namespace QUARORIO.cscx {
 		public void get_cmy2(double target_L, double target_a, double target_b, double current_L, double current_a, double current_b, ref double c, ref double m, ref double y) {
 			Lab target = new Lab(target_L, target_a, target_b);
 			Lab current = new Lab(current_L, current_a, current_b);
-			double[] current2 = new double[] { c, m, y };
-			Lab2InkResult res = devChar.Lab2InkFromCurrent(target, current, current2);
+			double[] inks = new double[] { c, m, y };
+			Lab2InkResult res = devChar.Lab2InkFromCurrent(target, current, inks);
 			c = res.Inks[0];
 			m = res.Inks[1];
 			y = res.Inks[2];
