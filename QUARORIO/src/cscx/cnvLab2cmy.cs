@@ -88,7 +88,7 @@ namespace QUARORIO.cscx {
 			if (!devCharCreator.IsValid) {
 				throw new ArgumentException(MXEngineMXCSCX.Properties.Resources.ErrorPatchMissing);
 			}
-			devChar = devCharCreator.CreateDeviceCharaterization();
+			devChar = devCharCreator.CreateDeviceCharacterization();
 
 			if (Marshal.IsComObject(incoming)) {
 				Marshal.ReleaseComObject(incoming);

@@ -94,7 +94,7 @@ namespace QUARORIO.cscx {
 			if (!devCharCreator.IsValid()) {
 				throw new ArgumentException(MXEngineMXCSCX.Properties.Resources.ErrorPatchMissing);
 			}
-			devChar = devCharCreator.CreateDeviceCharaterization();
+			devChar = devCharCreator.CreateDeviceCharacterization();
 
 			incoming = null;
 			if (Marshal.IsComObject(pIUnknown)) {

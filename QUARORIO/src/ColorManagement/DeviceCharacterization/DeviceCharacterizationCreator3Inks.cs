@@ -128,15 +128,14 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization {
 
 					for (int x = 0; x < N; x++) {
 						double vx = steps[x];
-						Lab digit = akima.f(vx);
-						newGrid[x, y, z] = digit;
+						newGrid[x, y, z] = akima.f(vx);
 					}
 				}
 			}
 			return newGrid;
 		}
 
-		public DeviceCharacterization3Inks CreateDeviceCharaterization() {
+		public DeviceCharacterization3Inks CreateDeviceCharacterization() {
 			double[] values = new double[x.Count];
 			int i = 0;
 			foreach (KeyValuePair<short, double> kvp in x) {

@@ -42,7 +42,7 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization {
 			return true;
 		}
 
-		public DeviceCharacterization4Inks CreateDeviceCharaterization() {
+		public DeviceCharacterization4Inks CreateDeviceCharacterization() {
 			UpdateSteps();
 			Lab[, , ,] newGrid = CreateGrid();
 			return new DeviceCharacterization4Inks(GridSteps, newGrid);
@@ -66,40 +66,40 @@ namespace QUARORIO.ColorManagement.DeviceCharacterization {
 
 		private Lab[, , ,] CreateGrid() {
 			UpdateSteps();
-			double[] gS = GridSteps;
-			int gS_Length = gS.Length;
-			int counter = map.Count;
-			double[] inkStepValues = new double[counter];
-			Lab[][, ,] tmp1 = new Lab[counter][, ,];
+			double[] gridSteps = GridSteps;
+			int stepCount = gridSteps.Length;
+			int gridCount = map.Count;
+			double[] inkStepValues = new double[gridCount];
+			Lab[][, ,] grids = new Lab[gridCount][, ,];
 
 			int i = 0;
 			foreach (KeyValuePair<short, DeviceCharacterizationCreator3Inks> kvp in map) {
-				tmp1[i] = kvp.Value.Grid(gS);
+				grids[i] = kvp.Value.Grid(gridSteps);
 				inkStepValues[i] = kvp.Value.Ink4;
 				i++;
 			}
 
-			AkimaLab[, ,] akGrid = new AkimaLab[gS_Length, gS_Length, gS_Length];
+			AkimaLab[, ,] akGrid = new AkimaLab[stepCount, stepCount, stepCount];
 
-			for (int x = 0; x < gS_Length; x++) {
-				for (int y = 0; y < gS_Length; y++) {
-					for (int z = 0; z < gS_Length; z++) {
-						Lab[] subGrid = new Lab[counter];
-						for (int j = 0; j < counter; j++) {
-							subGrid[j] = tmp1[j][x, y, z];
+			for (int x = 0; x < stepCount; x++) {
+				for (int y = 0; y < stepCount; y++) {
+					for (int z = 0; z < stepCount; z++) {
+						Lab[] subGrid = new Lab[gridCount];
+						for (int j = 0; j < gridCount; j++) {
+							subGrid[j] = grids[j][x, y, z];
 						}
 						akGrid[x, y, z] = new AkimaLab(inkStepValues, subGrid);
 					}
 				}
 			}
 
-			Lab[, , ,] result = new Lab[gS_Length, gS_Length, gS_Length, gS_Length];
+			Lab[, , ,] result = new Lab[stepCount, stepCount, stepCount, stepCount];
 
-			for (int x = 0; x < gS_Length; x++) {
-				for (int y = 0; y < gS_Length; y++) {
-					for (int z = 0; z < gS_Length; z++) {
-						for (int w = 0; w < gS_Length; w++) {
-							double vw = gS[w];
+			for (int x = 0; x < stepCount; x++) {
+				for (int y = 0; y < stepCount; y++) {
+					for (int z = 0; z < stepCount; z++) {
+						for (int w = 0; w < stepCount; w++) {
+							double vw = gridSteps[w];
 							result[x, y, z, w] = akGrid[x, y, z].f(vw);
 						}
 					}
