@@ -16,8 +16,9 @@ namespace QUARORIO.Tests
             return new Gamut(device);
         }
 
-        private static readonly DeviceCharacterizationEpsonX900 Epson =
-            new DeviceCharacterizationEpsonX900(Measure(Printer.Orange), Measure(Printer.Green), 30, 20, 30, 20);
+        private static readonly Gamut Cmyo = Measure(Printer.Orange), Cmyg = Measure(Printer.Green);
+
+        private static readonly DeviceCharacterizationEpsonX900 Epson = new DeviceCharacterizationEpsonX900(Cmyo, Cmyg, 30, 20, 30, 20);
 
         private class Sum : IInkAmount
         {
@@ -47,7 +48,7 @@ namespace QUARORIO.Tests
             Assert.True(Epson.Lab2Ink(orangeRed, new double[] { 0, 0 }, false).OutOfGamut);
             Assert.Equal(40, Epson.Lab2Ink(orangeRed, new double[] { 40, 0 }, false).Inks[3]);
             // made without presets, no orange or green is preset
-            var noPresets = new DeviceCharacterizationEpsonX900(Measure(Printer.Orange), Measure(Printer.Green));
+            var noPresets = new DeviceCharacterizationEpsonX900(Cmyo, Cmyg);
             Assert.Equal(Epson.Lab2Ink(orangeRed, new double[] { 0, 0 }, true).Inks, noPresets.Lab2Ink(orangeRed, false).Inks);
 
             // a print measured 1.5 L lighter than the model: refined inks move it onto the target
@@ -77,8 +78,8 @@ namespace QUARORIO.Tests
         [Fact]
         public void RejectsMissingGamutsAndWrongInkCounts()
         {
-            Assert.Throws<ArgumentException>(() => new DeviceCharacterizationEpsonX900(null, Measure(Printer.Green)));
-            Assert.Throws<ArgumentException>(() => new DeviceCharacterizationEpsonX900(Measure(Printer.Orange), null, 30, 20, 30, 20));
+            Assert.Throws<ArgumentException>(() => new DeviceCharacterizationEpsonX900(null, Cmyg));
+            Assert.Throws<ArgumentException>(() => new DeviceCharacterizationEpsonX900(Cmyo, null, 30, 20, 30, 20));
             Assert.Throws<ArgumentOutOfRangeException>(() => Epson.Ink2Lab(new double[] { 0, 0, 0, 0 }));
         }
     }
